@@ -172,6 +172,7 @@ public partial class Car : UnityEngine.MonoBehaviour
 				GAudio.Play();
 			}
 		}
+		Check_If_Car_Is_Flipped();
 	}
 
 	public virtual void FixedUpdate()
@@ -478,6 +479,33 @@ public partial class Car : UnityEngine.MonoBehaviour
 			GAudio.volume = GVolume * GCtrl.volume_sfx * UnityEngine.Mathf.Clamp(relativeVelocity.magnitude / 10, 0, 1);
 		}
 		HAudio.volume *= HVolume * GCtrl.volume_sfx;
+	}
+
+	public virtual void ApplyThrottle(UnityEngine.Vector3 relativeVelocity)
+	{
+		if (relativeVelocity.z < TopSpeed)
+		{
+			torq = throttle * Acceleration;
+		}
+		else
+		{
+			torq = 0;
+		}
+		foreach (Wheel wheel in wheels)
+		{
+			if (wheel.driveWheel)
+			{
+				wheel.collider.motorTorque = torq;
+			}
+			if (stop || (handbrake && !wheel.steerWheel))
+			{
+				wheel.collider.brakeTorque = BrakeTorque;
+			}
+			else
+			{
+				wheel.collider.brakeTorque = 0;
+			}
+		}
 	}
 
 	public virtual void ApplySteering(UnityEngine.Vector3 relativeVelocity)

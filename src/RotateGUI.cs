@@ -1,0 +1,5 @@
+[System.Serializable]
+public class RotateGUI : UnityEngine.MonoBehaviour
+{
+	public bool Show;
+}
