@@ -816,10 +816,18 @@ public class GameControl : MonoBehaviour {
             // reset position and velocity of both players
             UnityEngine.Object.Destroy(mycar[i].gameObject);
             mycar[i] = (Car) GameObject.Instantiate(Cars[CarChoose[i]], mytrack.Grids[i].position, mytrack.Grids[i].rotation);
+            mycar[i].TopSpeed = mycar[i].TopSpeed * car_speed[i];
+            mycar[i].Acceleration = mycar[i].Acceleration * car_speed[i];
+            mycar[i].GCtrl = transform.GetComponent(typeof(GameControl)) as GameControl;
+            mycar[i].PlayerCar = i == 0;
             CarCtrl[i] = mycar[i].GetComponent(typeof(Controller)) as Controller;
             CarCtrl[i].AI_mesh = mytrack.AI_mesh;
             CarCtrl[i].ControlType = 1; // Replay:0 Player:1 Player-Replay:2
             CarCtrl[i].GUI_steering = GUI_steering;
+            CarCtrl[i].AI_speed = car_speed[i];
+            CarCtrl[i].laps = car_grid[i] < 0 ? -1 : 0;
+            CarCtrl[i].AI_index = this.CircleIndex(car_grid[i], AI_count);
+            CarCtrl[i].GCtrl = transform.GetComponent(typeof(GameControl)) as GameControl;
         }
          
         // reset camera
