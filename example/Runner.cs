@@ -30,7 +30,14 @@ public class Runner
 		foreach (string line in lines)
 		{
 			if (Host.HasQuit) break;
-			Run(line);
+			try
+			{
+				Run(line);
+			}
+			catch (Exception e) when (e is FormatException || e is MissingMemberException || e is IndexOutOfRangeException || e is InvalidOperationException || e is ArgumentException)
+			{
+				output.WriteLine("bad command: " + line + " (" + e.Message + ")");
+			}
 		}
 	}
 
@@ -86,7 +93,7 @@ public class Runner
 	void Click(string field, int index)
 	{
 		MonoBehaviour script = Object.FindObjectsOfType(typeof(menus)).Concat(Object.FindObjectsOfType(typeof(GameControl))).Cast<MonoBehaviour>().First();
-		object value = FindField(script.GetType(), field).GetValue(script);
+		object value = FindField(script.GetType(), field)(script);
 		Transform button = index < 0 ? (Transform)value : ((Transform[])value)[index];
 		Rect rect = (Rect)script.GetType().GetMethod("ButtRect").Invoke(script, new object[] { button });
 		Input.mousePosition = rect.center;
@@ -96,14 +103,16 @@ public class Runner
 		Frames(1);
 	}
 
-	static FieldInfo FindField(Type type, string name)
+	/// <summary>A field of the type or its bases, whatever its access, or else a property.</summary>
+	static Func<object, object> FindField(Type type, string name)
 	{
 		for (Type t = type; t != null; t = t.BaseType)
 		{
 			FieldInfo f = t.GetField(name, AnyField | BindingFlags.DeclaredOnly);
-			if (f != null) return f;
+			if (f != null) return f.GetValue;
 		}
-		throw new MissingFieldException(type.Name, name);
+		PropertyInfo p = type.GetProperty(name, AnyField) ?? throw new MissingFieldException(type.Name, name);
+		return p.GetValue;
 	}
 
 	static Type FindType(string name) =>
@@ -134,9 +143,9 @@ public class Runner
 	void Get(string typeName, string field)
 	{
 		Type type = FindType(typeName);
-		FieldInfo f = FindField(type, field);
+		Func<object, object> read = FindField(type, field);
 		foreach (Object o in Object.FindObjectsOfType(type))
-			output.WriteLine("  " + typeName + "." + field + " = " + Format(f.GetValue(o)));
+			output.WriteLine("  " + o.name + ": " + typeName + "." + field + " = " + Format(read(o)));
 	}
 
 	static string Format(object value)
@@ -156,10 +165,17 @@ public class Runner
 	void Show()
 	{
 		output.WriteLine("level " + Application.loadedLevel);
+		List<string> lines = new List<string>();
 		foreach (Object o in Object.FindObjectsOfType(typeof(Behaviour)))
 		{
-			if (o is GUIText text && text.enabled) output.WriteLine("  " + text.name + ": " + text.text);
-			if (o is GUITexture texture && texture.enabled) output.WriteLine("  " + texture.name + ": " + Format(texture.texture));
+			if (o is GUIText text && text.enabled) lines.Add(text.name + ": " + text.text);
+			if (o is GUITexture texture && texture.enabled) lines.Add(texture.name + ": " + Format(texture.texture));
+		}
+		// The same line again and again (the selection dots) is printed once with its count.
+		for (int i = 0, n; i < lines.Count; i += n)
+		{
+			for (n = 1; i + n < lines.Count && lines[i + n] == lines[i]; n++) { }
+			output.WriteLine("  " + lines[i] + (n > 1 ? "  x" + n : ""));
 		}
 		foreach (string told in PanelStandIn.Told) output.WriteLine("  told " + told);
 		PanelStandIn.Told.Clear();
