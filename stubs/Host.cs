@@ -40,6 +40,8 @@ namespace UnityEngine
 			Input.Reset();
 			PlayerPrefs.Reload();
 			GUI.color = Color.white;
+			Screen.sleepTimeout = 0;
+			Application.platform = RuntimePlatform.Android;
 		}
 
 		/// <summary>Loads a level now: the old level's objects are destroyed, the builder runs, then its objects wake.</summary>
