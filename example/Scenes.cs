@@ -54,15 +54,17 @@ public static class Scenes
 		return element;
 	}
 
-	/// <summary>A row of buttons, hidden; spots not given show at the middle, text where the scripts read text.</summary>
-	static Transform[] Buttons(string field, int count, Dictionary<int, At> spots, params int[] texts)
+	/// <summary>A row of buttons, hidden; spots not given show at the middle, text where the scripts read text,
+	/// and the shared ones are the same objects as in another row.</summary>
+	static Transform[] Buttons(string field, int count, Dictionary<int, At> spots, int[] texts = null, Dictionary<int, Transform> shared = null)
 	{
 		Transform[] buttons = new Transform[count];
 		for (int i = 0; i < count; i++)
 		{
 			string name = field + "[" + i + "]";
 			At at = spots.TryGetValue(i, out At spot) ? spot : Shown;
-			buttons[i] = texts.Contains(i) ? Hidden<GUIText>(name, at).transform : Hidden<GUITexture>(name, at).transform;
+			if (shared != null && shared.TryGetValue(i, out Transform same)) buttons[i] = same;
+			else buttons[i] = texts != null && texts.Contains(i) ? Hidden<GUIText>(name, at).transform : Hidden<GUITexture>(name, at).transform;
 		}
 		return buttons;
 	}
@@ -240,22 +242,26 @@ public static class Scenes
 		At checkA = new At(0.4f, 0.3f, 0.08f, 0.1f), checkB = new At(0.6f, 0.3f, 0.08f, 0.1f);
 		At arrowL = new At(0.3f, 0.6f, 0.08f, 0.12f), arrowR = new At(0.7f, 0.6f, 0.08f, 0.12f);
 		m.options_buttA = Buttons("options_buttA", 9, new Dictionary<int, At> { [1] = Back, [3] = arrowL, [4] = arrowR, [7] = checkA, [8] = checkB });
-		m.options_buttB = Buttons("options_buttB", 6, new Dictionary<int, At> { [1] = Back, [3] = arrowL, [4] = arrowR });
+		// The options' header and camera picture, and the track picture of the career and the track select,
+		// are one object in both rows.
+		Dictionary<int, Transform> header = new Dictionary<int, Transform> { [0] = m.options_buttA[0] };
+		m.options_buttB = Buttons("options_buttB", 6, new Dictionary<int, At> { [1] = Back, [3] = arrowL, [4] = arrowR }, null,
+			new Dictionary<int, Transform> { [0] = m.options_buttA[0], [2] = m.options_buttA[2] });
 		m.options_buttC = Buttons("options_buttC", 7, new Dictionary<int, At>
 		{
 			[1] = Back, [2] = new At(0.5f, 0.6f, 0.6f, 0.04f), [3] = new At(0.5f, 0.6f, 0.06f, 0.1f),
 			[4] = new At(0.5f, 0.45f, 0.06f, 0.1f), [5] = checkA, [6] = checkB,
-		});
+		}, null, header);
 		m.car_butt = Buttons("car_butt", 5, new Dictionary<int, At> { [1] = Back, [2] = Next, [3] = Left, [4] = Right });
 		m.track_butt = Buttons("track_butt", 10, new Dictionary<int, At>
 		{
 			[1] = Back, [2] = Next, [3] = new At(0.7f, 0.08f, 0.15f, 0.1f), [4] = Left, [5] = Right, [6] = new At(0.501f, 0.51f, 0.4f, 0.4f),
-		}, 7);
+		}, new[] { 7 });
 		m.challenge_butt = Buttons("challenge_butt", 15, new Dictionary<int, At>
 		{
 			[1] = Back, [2] = Next, [4] = Left, [5] = Right, [8] = new At(0.5f, 0.5f, 0.16f, 0.2667f),
-		}, 3, 9, 11);
-		m.setup_butt = Buttons("setup_butt", 8, new Dictionary<int, At> { [1] = Back, [7] = Next }, 3, 4);
+		}, new[] { 3, 9, 11 }, new Dictionary<int, Transform> { [6] = m.track_butt[6] });
+		m.setup_butt = Buttons("setup_butt", 8, new Dictionary<int, At> { [1] = Back, [7] = Next }, new[] { 3, 4 });
 		m.setup_buttB = Buttons("setup_buttB", 8, Enumerable.Range(0, 8).ToDictionary(i => i, i => new At(0.35f + 0.3f * (i % 2), 0.7f - 0.15f * (i / 2), 0.08f, 0.1f)));
 		m.quit_butt = Buttons("quit_butt", 3, new Dictionary<int, At> { [1] = new At(0.35f, 0.4f, 0.15f, 0.1f), [2] = new At(0.65f, 0.4f, 0.15f, 0.1f) });
 		At close = new At(0.5f, 0.3f, 0.15f, 0.1f);
