@@ -57,7 +57,6 @@ namespace UnityEngine
 
 		public void Play() { playing = true; startedAt = Time.realtimeSinceStartup; }
 		public void Pause() => playing = false;
-		public void Stop() => playing = false;
 	}
 
 	public class ParticleSystem : Component
@@ -71,7 +70,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material sharedMaterial;
 		[System.NonSerialized] Material own;
 

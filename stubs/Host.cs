@@ -61,7 +61,7 @@ namespace UnityEngine
 		public static T Prefab<T>(T root) where T : Object
 		{
 			GameObject go = root as GameObject ?? ((Component)(Object)root).gameObject;
-			foreach (Transform t in go.GetComponent<Transform>().GetComponentsInChildren(typeof(Transform)))
+			foreach (Transform t in go.transform.GetComponentsInChildren(typeof(Transform)))
 			{
 				t.gameObject.isAsset = true;
 				scene.Remove(t.gameObject);
@@ -184,7 +184,7 @@ namespace UnityEngine
 
 		internal static IEnumerable<T> Live<T>() where T : Component => LiveComponents().OfType<T>();
 
-		internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
+		internal static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
@@ -198,8 +198,8 @@ namespace UnityEngine
 			}
 			finally { cloning--; }
 			copy.name = source.name + "(Clone)";
-			copy.transform.localPosition = position ?? source.transform.position;
-			copy.transform.localRotation = rotation ?? source.transform.rotation;
+			copy.transform.localPosition = position;
+			copy.transform.localRotation = rotation;
 			foreach (Component c in copy.transform.GetComponentsInChildren(typeof(Component))) Added(c);
 			return copies[original];
 		}

@@ -15,8 +15,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
-		public static Object Instantiate(Object original) => Host.Instantiate(original, null, null);
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Host.Instantiate(original, position, rotation);
 
 		/// <summary>Removes the object at the end of the frame.</summary>
@@ -40,8 +38,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool activeSelf = true;
 		[NonSerialized] internal bool isAsset;
 		public int layer;
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
@@ -74,8 +70,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
-
 		public void SendMessage(string methodName, object value = null) => Host.SendMessage(this, methodName, value);
 	}
 
@@ -92,7 +86,6 @@ namespace UnityEngine
 		public Camera camera => (Camera)GetComponent(typeof(Camera));
 
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 
 		/// <summary>The components of that type on this object and its active children, this object first.</summary>
 		public Component[] GetComponentsInChildren(Type type)
@@ -109,8 +102,6 @@ namespace UnityEngine
 				if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
 			foreach (Transform child in t.children) Collect(child, type, found);
 		}
-
-		public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 	}
 
 	public class Behaviour : Component

@@ -101,7 +101,6 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public Vector3 centerOfMass;
-		public bool useGravity = true;
 		[NonSerialized] Vector3 force, torque;
 
 		public void AddForce(Vector3 f) => force += f;
@@ -122,7 +121,7 @@ namespace UnityEngine
 			foreach (WheelCollider w in wheels) w.load = 0;
 			if (grounded.Length == 0)
 			{
-				if (useGravity) v += Physics.gravity * dt;
+				v += Physics.gravity * dt;
 				if (spin.sqrMagnitude > 1e-8f) t.rotation = Quaternion.AngleAxis(spin.magnitude * dt * 57.29578f, spin) * t.rotation;
 				angularVelocity = spin;
 			}
