@@ -349,7 +349,11 @@ public partial class Car : UnityEngine.MonoBehaviour
 			UnityEngine.WheelHit hit = new UnityEngine.WheelHit();
 			if (wheelCollider.GetGroundHit(out hit))
 			{
-				if (((UnityEngine.Object)hit.collider.sharedMaterial).name == "Tarmac")
+				if (hit.collider.sharedMaterial == null)
+				{
+					wheel.surf = 0;
+				}
+				else if (((UnityEngine.Object)hit.collider.sharedMaterial).name == "Tarmac")
 				{
 					wheel.surf = 1;
 				}

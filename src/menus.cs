@@ -1630,6 +1630,7 @@ public class menus : MonoBehaviour
 				}
 				volume_sfx = (options_buttC[3].position.x - options_buttC[2].position.x + 0.26f) / 0.52f;
 				menu_sound.volume = volume_sfx;
+				pos_sound.volume = volume_sfx;
 				neg_sound.volume = volume_sfx;
 				stamp_sound.volume = volume_sfx;
 			}
@@ -2017,6 +2018,10 @@ public class menus : MonoBehaviour
 		if (menu_id == 2)
 		{
 			((GUITexture)dot_arr[ChallengeLevel].GetComponent(typeof(GUITexture))).texture = dot_tex[0];
+			if (ChallengeLevel < ChallengePassed)
+			{
+				((GUITexture)dot_arr[ChallengeLevel].GetComponent(typeof(GUITexture))).texture = dot_tex[2];
+			}
 			ChallengeStageOpened = PlayerPrefs.GetInt("ChallengeStageOpened");
 			ChallengeLevel = ChallengeStageOpened;
 			((GUITexture)challenge_butt[10].GetComponent(typeof(GUITexture))).enabled = true;

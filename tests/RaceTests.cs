@@ -463,7 +463,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void GripComesFromTheGroundMaterialTarmacDirtGrass()
+	public void GripComesFromTheGroundMaterialTarmacDirtGrassOrNone()
 	{
 		float[] speeds = new float[3];
 		for (int track = 0; track < 3; track++)
@@ -477,6 +477,10 @@ public class RaceTests
 			Assert.Equal("ground " + ground, Play.Get<AudioSource>(CarOf(0), "GAudio").clip.name);
 			Assert.Equal(track > 0, CarOf(0).pDust.enableEmission);
 			speeds[track] = CarOf(0).rigidbody.velocity.magnitude;
+			// A ground without a physics material is none of the three: the plain surface 0.
+			Play.All<Collider>().Single(c => c.name == "ground").sharedMaterial = null;
+			Assert.DoesNotContain("Exception", play.Do("wait 20"));
+			Assert.Equal(("skid other", 0), (Play.Get<AudioSource>(CarOf(0), "SAudio").clip.name, CarOf(0).surf_i));
 		}
 		Assert.True(speeds[0] > speeds[1] && speeds[1] > speeds[2]);
 	}
