@@ -104,7 +104,7 @@ public class Runner
 	}
 
 	/// <summary>A field of the type or its bases, whatever its access, or else a property.</summary>
-	static Func<object, object> FindField(Type type, string name)
+	public static Func<object, object> FindField(Type type, string name)
 	{
 		for (Type t = type; t != null; t = t.BaseType)
 		{

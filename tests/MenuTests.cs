@@ -6,14 +6,6 @@ using Xunit;
 
 public class MenuTests
 {
-	/// <summary>A run from level 0 with the PlayerPrefs that earlier progress left (set before the menu loads at frame 152).</summary>
-	static Play Run(params (string key, int value)[] prefs)
-	{
-		Play play = new Play();
-		foreach ((string key, int value) in prefs) PlayerPrefs.SetInt(key, value);
-		return play;
-	}
-
 	static menus Menu => Play.One<menus>();
 
 	static T Field<T>(string field) => Play.Get<T>(Menu, field);
@@ -27,7 +19,7 @@ public class MenuTests
 	[Fact]
 	public void MenuStartLoadsOptionsUnlocksShowsTheTurningCarPlaysMusicAndReturnsToTheCareer()
 	{
-		using (Play play = Run())
+		using (Play play = new Play())
 		{
 			play.Do("wait 153");
 			Assert.Equal(1, Application.loadedLevel);
@@ -46,7 +38,7 @@ public class MenuTests
 			Assert.Equal(0, Menu.menu_id);
 		}
 		// Back from a lost career race.
-		using (Play play = Run(("ChallengePassed", 1), ("awake_id", 2)))
+		using (Play play = new Play(("ChallengePassed", 1), ("awake_id", 2)))
 		{
 			string shown = play.Do("wait 153", "show");
 			Assert.Equal(2, Menu.menu_id);
@@ -59,7 +51,7 @@ public class MenuTests
 	[Fact]
 	public void CareerBrowsesWithTheSlideRefusesLockedLevelsAndStartsAnOpenOne()
 	{
-		using Play play = Run();
+		using Play play = new Play();
 		play.ToMenu();
 		string shown = play.Do("click main_butt 0", "show");
 		Assert.Equal(2, Menu.menu_id);
@@ -96,7 +88,7 @@ public class MenuTests
 	[Fact]
 	public void PassedChallengeStampsShowsTheUnlockNoticesStepsOnAndAfterTheLastShowsTheCredits()
 	{
-		using (Play play = Run(("ChallengePassed", 2), ("IsPassed", 1), ("awake_id", 2)))
+		using (Play play = new Play(("ChallengePassed", 2), ("IsPassed", 1), ("awake_id", 2)))
 		{
 			string shown = play.Do("wait 153", "show");
 			Assert.Equal(28, Menu.menu_id);
@@ -117,7 +109,7 @@ public class MenuTests
 			Assert.DoesNotContain("unlockcar_butt", shown);
 			Assert.Contains("challenge_butt[2]", shown);
 		}
-		using (Play play = Run(("ChallengePassed", 4), ("IsPassed", 1), ("awake_id", 2)))
+		using (Play play = new Play(("ChallengePassed", 4), ("IsPassed", 1), ("awake_id", 2)))
 		{
 			string shown = play.Do("wait 253", "show");
 			Assert.Equal(30, Menu.menu_id);
@@ -126,7 +118,7 @@ public class MenuTests
 			Assert.Equal(2, Menu.menu_id);
 			Assert.Equal(4, Menu.ChallengeLevel);
 		}
-		using (Play play = Run(("ChallengePassed", 30), ("IsPassed", 1), ("awake_id", 2)))
+		using (Play play = new Play(("ChallengePassed", 30), ("IsPassed", 1), ("awake_id", 2)))
 		{
 			string shown = play.Do("wait 253", "show");
 			Assert.Equal(5, Menu.menu_id);
@@ -138,7 +130,7 @@ public class MenuTests
 	[Fact]
 	public void SingleRaceSelectsCarAndTrackSetsUpAndStarts()
 	{
-		using Play play = Run();
+		using Play play = new Play();
 		play.ToMenu();
 		Assert.Contains("told MenuManage: SetMenuID(11)", play.Do("click main_butt 1", "show"));
 		Assert.Equal(11, Menu.menu_id);
@@ -185,7 +177,7 @@ public class MenuTests
 	[Fact]
 	public void OptionsAreSetOnThreeTabsSavedOnLeavingAndReadByTheRaceAndTheNextMenu()
 	{
-		using Play play = Run();
+		using Play play = new Play();
 		play.ToMenu();
 		play.Do("click main_butt 2", "click options_buttA 3", "click options_buttA 7", "click options_buttA 8");
 		Assert.Equal(31, Menu.menu_id);
@@ -223,7 +215,7 @@ public class MenuTests
 	[Fact]
 	public void CreditsScrollAndCloseByButtonEscapeOrTheEndOfTheScroll()
 	{
-		using Play play = Run();
+		using Play play = new Play();
 		play.ToMenu();
 		string shown = play.Do("click main_butt 3", "wait 100", "show");
 		Assert.Equal(5, Menu.menu_id);
@@ -246,7 +238,7 @@ public class MenuTests
 	[Fact]
 	public void QuitShowsTheRiderPanelOnFirstRunsOrElseTheDialogWhoseYesQuitsAndNoReturns()
 	{
-		using (Play play = Run())
+		using (Play play = new Play())
 		{
 			play.ToMenu();
 			string shown = play.Do("click main_butt 4", "show");
@@ -255,7 +247,7 @@ public class MenuTests
 			Assert.Equal(0, Menu.menu_id);
 		}
 		// ChallengePassed 14 opened car 2 and level 15: no more rider panel.
-		using (Play play = Run(("ChallengePassed", 14)))
+		using (Play play = new Play(("ChallengePassed", 14)))
 		{
 			play.ToMenu();
 			string shown = play.Do("key Escape", "show");
@@ -279,7 +271,7 @@ public class MenuTests
 	[Fact]
 	public void ThePanelManagersCallsSetTheScreenMoveToOpenLevelsKeepLocksUnpaidAndStartTheReplay()
 	{
-		using Play play = Run(("ChallengePassed", 2));
+		using Play play = new Play(("ChallengePassed", 2));
 		play.ToMenu();
 		// A race to the finish, its replay saved (Replay.dat) and watched, then back to the menu.
 		play.Do("click main_butt 1", "click car_butt 2", "click track_butt 2", "tilt -0.0276", "wait 2100", "click result_butt 1", "wait 2230", "click result_butt 2", "wait 60");
@@ -332,7 +324,7 @@ public class MenuTests
 		};
 		foreach ((int passed, int[] open) in cases)
 		{
-			using Play play = Run(("ChallengePassed", passed));
+			using Play play = new Play(("ChallengePassed", passed));
 			play.Do("wait 153");
 			Assert.Equal(open, new[] { "Cars1", "Cars2", "Cars3", "Cars4", "SingleStageOpened" }.Select(PlayerPrefs.GetInt));
 			Assert.Equal(open[4], Menu.SingleStageOpened);
@@ -343,17 +335,17 @@ public class MenuTests
 	[Fact]
 	public void FirstRunOpensCarZeroOnlyOnce()
 	{
-		using (Play play = Run())
+		using (Play play = new Play())
 		{
 			play.Do("wait 153");
 			Assert.Equal(new[] { 1, 0, 1, 1 }, new[] { "Cars0", "Cars4", "CarsSave", "CheckNewCars4" }.Select(PlayerPrefs.GetInt));
 		}
-		using (Play play = Run(("CarsSave", 0)))
+		using (Play play = new Play(("CarsSave", 0)))
 		{
 			play.Do("wait 153");
 			Assert.Equal(new[] { 1, 1 }, new[] { "Cars0", "CarsSave" }.Select(PlayerPrefs.GetInt));
 		}
-		using (Play play = Run(("CarsSave", 1), ("CheckNewCars4", 1)))
+		using (Play play = new Play(("CarsSave", 1), ("CheckNewCars4", 1)))
 		{
 			play.Do("wait 153");
 			Assert.False(PlayerPrefs.HasKey("Cars0"));
@@ -364,7 +356,7 @@ public class MenuTests
 	[Fact]
 	public void BrowsingWrapsAroundAtBothEnds()
 	{
-		using Play play = Run();
+		using Play play = new Play();
 		play.ToMenu();
 		Assert.Contains("challenge_butt[3]: 30/30", play.Do("click main_butt 0", "click challenge_butt 4", "wait 12", "show"));
 		Assert.Equal(29, Menu.ChallengeLevel);
@@ -379,7 +371,7 @@ public class MenuTests
 	[Fact]
 	public void SetupStaysWithinItsBounds()
 	{
-		using Play play = Run();
+		using Play play = new Play();
 		play.ToMenu();
 		play.Do("click main_butt 1", "click car_butt 2", "click track_butt 3");
 		foreach (int minus in new[] { 0, 2, 4, 6 }) play.Do("click setup_buttB " + minus, "click setup_buttB " + minus, "click setup_buttB " + minus);
@@ -399,7 +391,7 @@ public class MenuTests
 	{
 		foreach (int index in new[] { 12, 13 })
 		{
-			using Play play = Run(("ChallengePassed", index));
+			using Play play = new Play(("ChallengePassed", index));
 			play.ToMenu();
 			play.Do("click main_butt 0");
 			Challenge level = Menu.challengelist.levels[index];

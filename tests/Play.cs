@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -17,9 +16,11 @@ public sealed class Play : IDisposable
 	readonly StringWriter output = new StringWriter();
 	readonly Runner runner;
 
-	public Play()
+	/// <summary>A run from level 0; prefs are what earlier progress left, set before the menu loads at frame 152.</summary>
+	public Play(params (string key, int value)[] prefs)
 	{
 		runner = new Runner(output, Data);
+		foreach ((string key, int value) in prefs) PlayerPrefs.SetInt(key, value);
 	}
 
 	/// <summary>Runs input commands and returns what they printed.</summary>
@@ -44,16 +45,8 @@ public sealed class Play : IDisposable
 
 	public static T[] All<T>() where T : Object => Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 
-	/// <summary>Reads a field of a script, whatever its access.</summary>
-	public static T Get<T>(object o, string field)
-	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new MissingFieldException(o.GetType().Name, field);
-	}
+	/// <summary>Reads a field of a script, whatever its access, as the start's get does.</summary>
+	public static T Get<T>(object o, string field) => (T)Runner.FindField(o.GetType(), field)(o);
 
 	public void Dispose()
 	{

@@ -17,8 +17,7 @@ public class RaceTests
 	/// <summary>A fresh run, PlayerPrefs as the options menu or progress would leave them, to the menu.</summary>
 	static Play Menu(params (string key, int value)[] prefs)
 	{
-		Play play = new Play();
-		foreach ((string key, int value) in prefs) PlayerPrefs.SetInt(key, value);
+		Play play = new Play(prefs);
 		play.ToMenu();
 		return play;
 	}
