@@ -72,12 +72,12 @@ public partial class Car : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		pDust = (UnityEngine.ParticleSystem)((UnityEngine.Component)((UnityEngine.Component)this).transform.Find("dust")).GetComponent(typeof(UnityEngine.ParticleSystem));
-		pSmoke = (UnityEngine.ParticleSystem)((UnityEngine.Component)((UnityEngine.Component)this).transform.Find("smoke")).GetComponent(typeof(UnityEngine.ParticleSystem));
-		((UnityEngine.Component)pDust).renderer.material.mainTexture = GCtrl.mytrack.DustTex;
+		pDust = (UnityEngine.ParticleSystem)transform.Find("dust").GetComponent(typeof(UnityEngine.ParticleSystem));
+		pSmoke = (UnityEngine.ParticleSystem)transform.Find("smoke").GetComponent(typeof(UnityEngine.ParticleSystem));
+		pDust.renderer.material.mainTexture = GCtrl.mytrack.DustTex;
 		SetupWheelColliders();
 		SetupCenterOfMass();
-		HAudio = (UnityEngine.AudioSource)((UnityEngine.Component)this).gameObject.AddComponent(typeof(UnityEngine.AudioSource));
+		HAudio = (UnityEngine.AudioSource)gameObject.AddComponent(typeof(UnityEngine.AudioSource));
 		HAudio.rolloffMode = UnityEngine.AudioRolloffMode.Linear;
 		HAudio.maxDistance = 60;
 		HAudio.loop = true;
@@ -87,28 +87,28 @@ public partial class Car : UnityEngine.MonoBehaviour
 		HAudio.Play();
 		if (PlayerCar)
 		{
-			CAudio = (UnityEngine.AudioSource)((UnityEngine.Component)this).gameObject.AddComponent(typeof(UnityEngine.AudioSource));
+			CAudio = (UnityEngine.AudioSource)gameObject.AddComponent(typeof(UnityEngine.AudioSource));
 			CAudio.rolloffMode = UnityEngine.AudioRolloffMode.Linear;
 			CAudio.maxDistance = 60;
 			CAudio.loop = false;
 			CAudio.playOnAwake = false;
 			CAudio.clip = CrashClip;
 			CAudio.volume = 0;
-			LAudio = (UnityEngine.AudioSource)((UnityEngine.Component)this).gameObject.AddComponent(typeof(UnityEngine.AudioSource));
+			LAudio = (UnityEngine.AudioSource)gameObject.AddComponent(typeof(UnityEngine.AudioSource));
 			LAudio.rolloffMode = UnityEngine.AudioRolloffMode.Linear;
 			LAudio.maxDistance = 60;
 			LAudio.loop = true;
 			LAudio.playOnAwake = false;
 			LAudio.clip = LowClip;
 			LAudio.volume = 0;
-			SAudio = (UnityEngine.AudioSource)((UnityEngine.Component)this).gameObject.AddComponent(typeof(UnityEngine.AudioSource));
+			SAudio = (UnityEngine.AudioSource)gameObject.AddComponent(typeof(UnityEngine.AudioSource));
 			SAudio.rolloffMode = UnityEngine.AudioRolloffMode.Linear;
 			SAudio.maxDistance = 60;
 			SAudio.loop = true;
 			SAudio.playOnAwake = false;
 			SAudio.clip = GCtrl.Surf[0].S;
 			SAudio.volume = 0;
-			GAudio = (UnityEngine.AudioSource)((UnityEngine.Component)this).gameObject.AddComponent(typeof(UnityEngine.AudioSource));
+			GAudio = (UnityEngine.AudioSource)gameObject.AddComponent(typeof(UnityEngine.AudioSource));
 			GAudio.rolloffMode = UnityEngine.AudioRolloffMode.Linear;
 			GAudio.maxDistance = 60;
 			GAudio.loop = true;
@@ -130,7 +130,7 @@ public partial class Car : UnityEngine.MonoBehaviour
 
 	public virtual void OnCollisionEnter(UnityEngine.Collision collision)
 	{
-		if (!PlayerCar || ((System.Array)collision.contacts).Length == 0)
+		if (!PlayerCar || collision.contacts.Length == 0)
 		{
 			return;
 		}
@@ -181,13 +181,13 @@ public partial class Car : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		relativeVelocity = ((UnityEngine.Component)this).transform.InverseTransformDirection(((UnityEngine.Component)this).rigidbody.velocity);
+		relativeVelocity = transform.InverseTransformDirection(rigidbody.velocity);
 		kmh = (int)(relativeVelocity.magnitude * 3.6f);
 		UpdateWheel(relativeVelocity);
 		UpdateDrag(relativeVelocity);
 		ApplyThrottle(relativeVelocity);
 		ApplySteering(relativeVelocity);
-		((UnityEngine.Component)this).rigidbody.AddTorque((-UnityEngine.Vector3.Project(((UnityEngine.Component)this).rigidbody.angularVelocity, ((UnityEngine.Component)this).transform.up)) * ((UnityEngine.Component)this).rigidbody.mass * 0.2f * (30 - UnityEngine.Mathf.Abs(steer)));
+		rigidbody.AddTorque((-UnityEngine.Vector3.Project(rigidbody.angularVelocity, transform.up)) * rigidbody.mass * 0.2f * (30 - UnityEngine.Mathf.Abs(steer)));
 		UpdateSound(relativeVelocity);
 		if (PlayerCar)
 		{
@@ -258,7 +258,7 @@ public partial class Car : UnityEngine.MonoBehaviour
 	{
 		UnityEngine.GameObject wheelColliderObject = new UnityEngine.GameObject(wheelTransform.name + " Collider");
 		wheelColliderObject.transform.position = wheelTransform.position;
-		wheelColliderObject.transform.parent = ((UnityEngine.Component)this).transform;
+		wheelColliderObject.transform.parent = transform;
 		wheelColliderObject.transform.rotation = wheelTransform.rotation;
 		UnityEngine.WheelCollider wheelCollider = wheelColliderObject.AddComponent(typeof(UnityEngine.WheelCollider)) as UnityEngine.WheelCollider;
 		wheelCollider.suspensionDistance = suspensionRange;
@@ -279,7 +279,7 @@ public partial class Car : UnityEngine.MonoBehaviour
 		wheelCollider.sidewaysFriction = wfc;
 		wheelCollider.forwardFriction = wfc;
 		wheel.brakeGraphic = wheelTransform;
-		wheel.tireGraphic = (UnityEngine.Transform)((UnityEngine.Component)wheelTransform).GetComponentsInChildren(typeof(UnityEngine.Transform))[1];
+		wheel.tireGraphic = (UnityEngine.Transform)wheelTransform.GetComponentsInChildren(typeof(UnityEngine.Transform))[1];
 		wheel.collider.radius = wheelRadius;
 		if (isFrontWheel)
 		{
@@ -311,13 +311,13 @@ public partial class Car : UnityEngine.MonoBehaviour
 	{
 		if (centerOfMass != null)
 		{
-			((UnityEngine.Component)this).rigidbody.centerOfMass = centerOfMass.localPosition;
+			rigidbody.centerOfMass = centerOfMass.localPosition;
 		}
 	}
 
 	public virtual void Check_If_Car_Is_Flipped()
 	{
-		if (((UnityEngine.Component)this).transform.localEulerAngles.z > 80 && ((UnityEngine.Component)this).transform.localEulerAngles.z < 280)
+		if (transform.localEulerAngles.z > 80 && transform.localEulerAngles.z < 280)
 		{
 			resetTimer += UnityEngine.Time.deltaTime;
 		}
@@ -333,10 +333,10 @@ public partial class Car : UnityEngine.MonoBehaviour
 
 	public virtual void FlipCar()
 	{
-		((UnityEngine.Component)this).transform.rotation = UnityEngine.Quaternion.LookRotation(((UnityEngine.Component)this).transform.forward);
-		((UnityEngine.Component)this).transform.position = ((UnityEngine.Component)this).transform.position + UnityEngine.Vector3.up * 0.5f;
-		((UnityEngine.Component)this).rigidbody.velocity = UnityEngine.Vector3.zero;
-		((UnityEngine.Component)this).rigidbody.angularVelocity = UnityEngine.Vector3.zero;
+		transform.rotation = UnityEngine.Quaternion.LookRotation(transform.forward);
+		transform.position = transform.position + UnityEngine.Vector3.up * 0.5f;
+		rigidbody.velocity = UnityEngine.Vector3.zero;
+		rigidbody.angularVelocity = UnityEngine.Vector3.zero;
 		resetTimer = 0f;
 	}
 
@@ -346,22 +346,22 @@ public partial class Car : UnityEngine.MonoBehaviour
 		foreach (Wheel wheel in wheels)
 		{
 			UnityEngine.WheelCollider wheelCollider = wheel.collider;
-			UnityEngine.WheelHit hit = new UnityEngine.WheelHit();
+			UnityEngine.WheelHit hit;
 			if (wheelCollider.GetGroundHit(out hit))
 			{
 				if (hit.collider.sharedMaterial == null)
 				{
 					wheel.surf = 0;
 				}
-				else if (((UnityEngine.Object)hit.collider.sharedMaterial).name == "Tarmac")
+				else if (hit.collider.sharedMaterial.name == "Tarmac")
 				{
 					wheel.surf = 1;
 				}
-				else if (((UnityEngine.Object)hit.collider.sharedMaterial).name == "Dirt")
+				else if (hit.collider.sharedMaterial.name == "Dirt")
 				{
 					wheel.surf = 2;
 				}
-				else if (((UnityEngine.Object)hit.collider.sharedMaterial).name == "Grass")
+				else if (hit.collider.sharedMaterial.name == "Grass")
 				{
 					wheel.surf = 3;
 				}
@@ -372,7 +372,7 @@ public partial class Car : UnityEngine.MonoBehaviour
 				wheel.groundforce = hit.force;
 				wheel.slipF = UnityEngine.Mathf.Abs(hit.forwardSlip);
 				wheel.slipS = UnityEngine.Mathf.Abs(hit.sidewaysSlip);
-				wheel.brakeGraphic.localPosition = ((UnityEngine.Component)wheelCollider).transform.up * (wheel.collider.radius + ((UnityEngine.Component)wheelCollider).transform.InverseTransformPoint(hit.point).y);
+				wheel.brakeGraphic.localPosition = wheelCollider.transform.up * (wheel.collider.radius + wheelCollider.transform.InverseTransformPoint(hit.point).y);
 				if (wheel.brakeGraphic.localPosition.y < suspensionLower - suspensionRange + 0.05f)
 				{
 					UnityEngine.Vector3 vector = wheel.brakeGraphic.localPosition;
@@ -442,14 +442,14 @@ public partial class Car : UnityEngine.MonoBehaviour
 					wfc.stiffness = 0.5f * (GCtrl.Surf[wheel.surf].MultiplyF + GCtrl.Surf[wheel.surf].MultiplyS) * Multiplier * UnityEngine.Mathf.Clamp(1 - (wheel.slipF - GCtrl.Surf[wheel.surf].SlipStart) / (GCtrl.Surf[wheel.surf].SlipEnd - GCtrl.Surf[wheel.surf].SlipStart) * (1 - GCtrl.Surf[wheel.surf].SlipValue), GCtrl.Surf[wheel.surf].SlipValue, 1);
 					wheel.collider.forwardFriction = wfc;
 				}
-				((UnityEngine.Component)this).rigidbody.AddForceAtPosition((-((UnityEngine.Component)this).rigidbody.velocity) * GCtrl.Surf[wheel.surf].Brake, wheel.brakeGraphic.position - UnityEngine.Vector3.up * wheelRadius);
+				rigidbody.AddForceAtPosition((-rigidbody.velocity) * GCtrl.Surf[wheel.surf].Brake, wheel.brakeGraphic.position - UnityEngine.Vector3.up * wheelRadius);
 			}
 		}
 	}
 
 	public virtual void UpdateDrag(UnityEngine.Vector3 relativeVelocity)
 	{
-		((UnityEngine.Component)this).rigidbody.AddForce((0.3f * ((UnityEngine.Component)this).transform.forward + ((UnityEngine.Component)this).transform.up) * relativeVelocity.magnitude * -100);
+		rigidbody.AddForce((0.3f * transform.forward + transform.up) * relativeVelocity.magnitude * -100);
 	}
 
 	public virtual void UpdateSound(UnityEngine.Vector3 relativeVelocity)
@@ -533,6 +533,6 @@ public partial class Car : UnityEngine.MonoBehaviour
 
 	public virtual void Main()
 	{
-		wheels = new Wheel[((System.Array)frontWheels).Length + ((System.Array)rearWheels).Length];
+		wheels = new Wheel[frontWheels.Length + rearWheels.Length];
 	}
 }
