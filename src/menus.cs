@@ -182,7 +182,7 @@ public class menus : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	public virtual void Start()
@@ -344,7 +344,7 @@ public class menus : MonoBehaviour
 			return;
 		}
 		canClick = true;
-		int num = default(int);
+		int i;
 		if (mycar != null)
 		{
 			mycar.transform.Rotate(Vector3.up * car_rotate, Space.World);
@@ -371,11 +371,11 @@ public class menus : MonoBehaviour
 				ShowButts(main_butt, show: false);
 				ShowButts(car_butt, show: true);
 				dot_arr = new Transform[Cars.Length];
-				num = 0;
-				while (num < Cars.Length)
+				i = 0;
+				while (i < Cars.Length)
 				{
-					dot_arr[num] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.025f * (float)(Cars.Length - 1) + (float)num * 0.05f, 0.19f, 0f), Quaternion.identity);
-					num++;
+					dot_arr[i] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.025f * (Cars.Length - 1) + i * 0.05f, 0.19f, 0f), Quaternion.identity);
+					i++;
 				}
 				((GUITexture)dot_arr[car_id].GetComponent(typeof(GUITexture))).texture = dot_tex[1];
 				base.transform.localEulerAngles = new Vector3(6f, 0f, 0f);
@@ -468,11 +468,11 @@ public class menus : MonoBehaviour
 			if ((Input.GetMouseButtonUp(0) && ButtRect(challenge_butt[1]).Contains(Input.mousePosition)) || Input.GetKeyUp(KeyCode.Escape))
 			{
 				menu_sound.Play();
-				num = 0;
-				while (num < dot_arr.Length)
+				i = 0;
+				while (i < dot_arr.Length)
 				{
-					UnityEngine.Object.Destroy(dot_arr[num].gameObject);
-					num++;
+					UnityEngine.Object.Destroy(dot_arr[i].gameObject);
+					i++;
 				}
 				ShowButts(challenge_butt, show: false);
 				ShowButts(main_butt, show: true);
@@ -678,11 +678,11 @@ public class menus : MonoBehaviour
 				menu_sound.Play();
 				ShowButts(car_butt, show: false);
 				ShowButts(main_butt, show: true);
-				num = 0;
-				while (num < dot_arr.Length)
+				i = 0;
+				while (i < dot_arr.Length)
 				{
-					UnityEngine.Object.Destroy(dot_arr[num].gameObject);
-					num++;
+					UnityEngine.Object.Destroy(dot_arr[i].gameObject);
+					i++;
 				}
 				base.transform.localEulerAngles = new Vector3(3f, 350f, 0f);
 				base.transform.camera.fov = 35f;
@@ -715,18 +715,18 @@ public class menus : MonoBehaviour
 					ShowButts(car_butt, show: false);
 					ShowButts(track_butt, show: true);
 					UnityEngine.Object.Destroy(mycar.gameObject);
-					num = 0;
-					while (num < dot_arr.Length)
+					i = 0;
+					while (i < dot_arr.Length)
 					{
-						UnityEngine.Object.Destroy(dot_arr[num].gameObject);
-						num++;
+						UnityEngine.Object.Destroy(dot_arr[i].gameObject);
+						i++;
 					}
 					dot_arr = new Transform[Tracks_menu.Length];
-					num = 0;
-					while (num < Tracks_menu.Length)
+					i = 0;
+					while (i < Tracks_menu.Length)
 					{
-						dot_arr[num] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.025f * (float)(Tracks_menu.Length - 1) + (float)num * 0.05f, 0.19f, 0f), Quaternion.identity);
-						num++;
+						dot_arr[i] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.025f * (Tracks_menu.Length - 1) + i * 0.05f, 0.19f, 0f), Quaternion.identity);
+						i++;
 					}
 					((GUITexture)dot_arr[track_id].GetComponent(typeof(GUITexture))).texture = dot_tex[1];
 					if (SingleStageOpened >= track_id)
@@ -782,18 +782,18 @@ public class menus : MonoBehaviour
 					ShowButts(car_butt, show: false);
 					ShowButts(track_butt, show: true);
 					UnityEngine.Object.Destroy(mycar.gameObject);
-					num = 0;
-					while (num < dot_arr.Length)
+					i = 0;
+					while (i < dot_arr.Length)
 					{
-						UnityEngine.Object.Destroy(dot_arr[num].gameObject);
-						num++;
+						UnityEngine.Object.Destroy(dot_arr[i].gameObject);
+						i++;
 					}
 					dot_arr = new Transform[Tracks_menu.Length];
-					num = 0;
-					while (num < Tracks_menu.Length)
+					i = 0;
+					while (i < Tracks_menu.Length)
 					{
-						dot_arr[num] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.025f * (float)(Tracks_menu.Length - 1) + (float)num * 0.05f, 0.19f, 0f), Quaternion.identity);
-						num++;
+						dot_arr[i] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.025f * (Tracks_menu.Length - 1) + i * 0.05f, 0.19f, 0f), Quaternion.identity);
+						i++;
 					}
 					((GUITexture)dot_arr[track_id].GetComponent(typeof(GUITexture))).texture = dot_tex[1];
 					if (SingleStageOpened >= track_id)
@@ -866,18 +866,18 @@ public class menus : MonoBehaviour
 				menu_sound.Play();
 				ShowButts(track_butt, show: false);
 				ShowButts(car_butt, show: true);
-				num = 0;
-				while (num < dot_arr.Length)
+				i = 0;
+				while (i < dot_arr.Length)
 				{
-					UnityEngine.Object.Destroy(dot_arr[num].gameObject);
-					num++;
+					UnityEngine.Object.Destroy(dot_arr[i].gameObject);
+					i++;
 				}
 				dot_arr = new Transform[Cars.Length];
-				num = 0;
-				while (num < Cars.Length)
+				i = 0;
+				while (i < Cars.Length)
 				{
-					dot_arr[num] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.025f * (float)(Cars.Length - 1) + (float)num * 0.05f, 0.19f, 0f), Quaternion.identity);
-					num++;
+					dot_arr[i] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.025f * (Cars.Length - 1) + i * 0.05f, 0.19f, 0f), Quaternion.identity);
+					i++;
 				}
 				((GUITexture)dot_arr[car_id].GetComponent(typeof(GUITexture))).texture = dot_tex[1];
 				InstanCar(car_id);
@@ -900,11 +900,11 @@ public class menus : MonoBehaviour
 					menu_sound.Play();
 					ShowButts(track_butt, show: false);
 					ShowButts(setup_butt, show: true);
-					num = 0;
-					while (num < dot_arr.Length)
+					i = 0;
+					while (i < dot_arr.Length)
 					{
-						((GUITexture)dot_arr[num].GetComponent(typeof(GUITexture))).enabled = false;
-						num++;
+						((GUITexture)dot_arr[i].GetComponent(typeof(GUITexture))).enabled = false;
+						i++;
 					}
 					IconBtnBR.SetActive(false);
 					IconBtnTR.SetActive(false);
@@ -928,21 +928,21 @@ public class menus : MonoBehaviour
 					single_level.track_id = track_id;
 					single_level.GameLaps = GameLaps;
 					single_level.CarCount = CarCount;
-					num = 0;
-					while (num < CarCount)
+					i = 0;
+					while (i < CarCount)
 					{
-						if (num == 0)
+						if (i == 0)
 						{
-							single_level.car_id[num] = car_id;
-							single_level.car_speed[num] = (float)SpeedP * 0.25f + 0.5f;
+							single_level.car_id[i] = car_id;
+							single_level.car_speed[i] = SpeedP * 0.25f + 0.5f;
 						}
 						else
 						{
-							single_level.car_id[num] = CircleIndex(car_id + num, Cars.Length);
-							single_level.car_speed[num] = (float)SpeedAI * 0.25f + 0.5f;
+							single_level.car_id[i] = CircleIndex(car_id + i, Cars.Length);
+							single_level.car_speed[i] = SpeedAI * 0.25f + 0.5f;
 						}
-						single_level.car_grid[num] = (num - CarCount + 1) * 3;
-						num++;
+						single_level.car_grid[i] = (i - CarCount + 1) * 3;
+						i++;
 					}
 					SetLevel(single_level);
 					PlayerPrefs.SetInt("Replay", 0);
@@ -975,21 +975,21 @@ public class menus : MonoBehaviour
 					single_level.track_id = track_id;
 					single_level.GameLaps = GameLaps;
 					single_level.CarCount = CarCount;
-					num = 0;
-					while (num < CarCount)
+					i = 0;
+					while (i < CarCount)
 					{
-						if (num == 0)
+						if (i == 0)
 						{
-							single_level.car_id[num] = car_id;
-							single_level.car_speed[num] = (float)SpeedP * 0.25f + 0.5f;
+							single_level.car_id[i] = car_id;
+							single_level.car_speed[i] = SpeedP * 0.25f + 0.5f;
 						}
 						else
 						{
-							single_level.car_id[num] = CircleIndex(car_id + num, Cars.Length);
-							single_level.car_speed[num] = (float)SpeedAI * 0.25f + 0.5f;
+							single_level.car_id[i] = CircleIndex(car_id + i, Cars.Length);
+							single_level.car_speed[i] = SpeedAI * 0.25f + 0.5f;
 						}
-						single_level.car_grid[num] = (num - CarCount + 1) * 3;
-						num++;
+						single_level.car_grid[i] = (i - CarCount + 1) * 3;
+						i++;
 					}
 					SetLevel(single_level);
 					PlayerPrefs.SetInt("Replay", 0);
@@ -1099,11 +1099,11 @@ public class menus : MonoBehaviour
 				menu_sound.Play();
 				ShowButts(setup_butt, show: false);
 				ShowButts(track_butt, show: true);
-				num = 0;
-				while (num < dot_arr.Length)
+				i = 0;
+				while (i < dot_arr.Length)
 				{
-					((GUITexture)dot_arr[num].GetComponent(typeof(GUITexture))).enabled = true;
-					num++;
+					((GUITexture)dot_arr[i].GetComponent(typeof(GUITexture))).enabled = true;
+					i++;
 				}
 				((GUIText)track_butt[7].GetComponent(typeof(GUIText))).text = GameLaps.ToString();
 				if (SingleStageOpened >= track_id)
@@ -1123,21 +1123,21 @@ public class menus : MonoBehaviour
 				single_level.track_id = track_id;
 				single_level.GameLaps = GameLaps;
 				single_level.CarCount = CarCount;
-				num = 0;
-				while (num < CarCount)
+				i = 0;
+				while (i < CarCount)
 				{
-					if (num == 0)
+					if (i == 0)
 					{
-						single_level.car_id[num] = car_id;
-						single_level.car_speed[num] = (float)SpeedP * 0.25f + 0.5f;
+						single_level.car_id[i] = car_id;
+						single_level.car_speed[i] = SpeedP * 0.25f + 0.5f;
 					}
 					else
 					{
-						single_level.car_id[num] = CircleIndex(car_id + num, Cars.Length);
-						single_level.car_speed[num] = (float)SpeedAI * 0.25f + 0.5f;
+						single_level.car_id[i] = CircleIndex(car_id + i, Cars.Length);
+						single_level.car_speed[i] = SpeedAI * 0.25f + 0.5f;
 					}
-					single_level.car_grid[num] = (num - CarCount + 1) * 3;
-					num++;
+					single_level.car_grid[i] = (i - CarCount + 1) * 3;
+					i++;
 				}
 				SetLevel(single_level);
 				PlayerPrefs.SetInt("Replay", 0);
@@ -1352,29 +1352,29 @@ public class menus : MonoBehaviour
 			}
 			else if (slide_count == 31)
 			{
-				num = 0;
-				while (num < cars_unlock.Length)
+				i = 0;
+				while (i < cars_unlock.Length)
 				{
-					if (cars_unlock[num] == ChallengePassed)
+					if (cars_unlock[i] == ChallengePassed)
 					{
 						pos_sound.Play();
 						ShowButts(unlockcar_butt, show: true);
-						((GUITexture)unlockcar_butt[3].GetComponent(typeof(GUITexture))).texture = Cars_menu[num];
+						((GUITexture)unlockcar_butt[3].GetComponent(typeof(GUITexture))).texture = Cars_menu[i];
 						menu_id = 29;
 					}
-					num++;
+					i++;
 				}
-				num = 0;
-				while (num < tracks_unlock.Length)
+				i = 0;
+				while (i < tracks_unlock.Length)
 				{
-					if (tracks_unlock[num] == ChallengePassed)
+					if (tracks_unlock[i] == ChallengePassed)
 					{
 						pos_sound.Play();
 						ShowButts(unlocktrk_butt, show: true);
-						((GUITexture)unlocktrk_butt[3].GetComponent(typeof(GUITexture))).texture = Tracks_menu[num];
+						((GUITexture)unlocktrk_butt[3].GetComponent(typeof(GUITexture))).texture = Tracks_menu[i];
 						menu_id = 30;
 					}
-					num++;
+					i++;
 				}
 			}
 			else if (slide_count == 30)
@@ -1382,11 +1382,11 @@ public class menus : MonoBehaviour
 				if (ChallengePassed == challengelist.levels.Length)
 				{
 					menu_sound.Play();
-					num = 0;
-					while (num < dot_arr.Length)
+					i = 0;
+					while (i < dot_arr.Length)
 					{
-						UnityEngine.Object.Destroy(dot_arr[num].gameObject);
-						num++;
+						UnityEngine.Object.Destroy(dot_arr[i].gameObject);
+						i++;
 					}
 					ShowButts(challenge_butt, show: false);
 					credits_butt[1].position = new Vector3(credits_butt[1].position.x, -0.8f, credits_butt[1].position.z);
@@ -1619,7 +1619,7 @@ public class menus : MonoBehaviour
 		{
 			if (Input.GetMouseButton(0) && ButtRect(options_buttC[3]).Contains(Input.mousePosition))
 			{
-				options_buttC[3].position = new Vector3(Input.mousePosition.x / (float)Screen.width, options_buttC[3].position.y, options_buttC[3].position.z);
+				options_buttC[3].position = new Vector3(Input.mousePosition.x / Screen.width, options_buttC[3].position.y, options_buttC[3].position.z);
 				if (options_buttC[3].position.x > options_buttC[2].position.x + 0.26f)
 				{
 					options_buttC[3].position = new Vector3(options_buttC[2].position.x + 0.26f, options_buttC[3].position.y, options_buttC[3].position.z);
@@ -1636,7 +1636,7 @@ public class menus : MonoBehaviour
 			}
 			if (Input.GetMouseButton(0) && ButtRect(options_buttC[4]).Contains(Input.mousePosition))
 			{
-				options_buttC[4].position = new Vector3(Input.mousePosition.x / (float)Screen.width, options_buttC[4].position.y, options_buttC[4].position.z);
+				options_buttC[4].position = new Vector3(Input.mousePosition.x / Screen.width, options_buttC[4].position.y, options_buttC[4].position.z);
 				if (options_buttC[4].position.x > options_buttC[2].position.x + 0.26f)
 				{
 					options_buttC[4].position = new Vector3(options_buttC[2].position.x + 0.26f, options_buttC[4].position.y, options_buttC[4].position.z);
@@ -1781,8 +1781,7 @@ public class menus : MonoBehaviour
 		mycar = (Car)UnityEngine.Object.Instantiate(Cars[CarIndex], Vector3.zero, Quaternion.identity);
 		mycar.transform.Rotate(Vector3.up * 140f, Space.World);
 		mycar.Enabled = false;
-		Rigidbody obj = (Rigidbody)mycar.GetComponent(typeof(Rigidbody));
-		UnityEngine.Object.Destroy(obj);
+		UnityEngine.Object.Destroy(mycar.GetComponent(typeof(Rigidbody)));
 		CarCtrl = (Controller)mycar.GetComponent(typeof(Controller));
 		CarCtrl.Enabled = false;
 		if (menu_id == 11)
@@ -1853,7 +1852,7 @@ public class menus : MonoBehaviour
 		PromoBtn.SetActive(false);
 		IconBtnBR.SetActive(false);
 		IconBtnTR.SetActive(false);
-		int num = default(int);
+		int i;
 		ChallengeLevel = ChallengePassed;
 		if (ChallengeLevel > challengelist.levels.Length - 1)
 		{
@@ -1863,15 +1862,15 @@ public class menus : MonoBehaviour
 		ShowButts(challenge_butt, show: true);
 		UnityEngine.Object.Destroy(mycar.gameObject);
 		dot_arr = new Transform[challengelist.levels.Length];
-		num = 0;
-		while (num < challengelist.levels.Length)
+		i = 0;
+		while (i < challengelist.levels.Length)
 		{
-			dot_arr[num] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.015f * (float)(challengelist.levels.Length - 1) + (float)num * 0.03f, 0.17f, 0f), Quaternion.identity);
-			if (num < ChallengePassed)
+			dot_arr[i] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.015f * (challengelist.levels.Length - 1) + i * 0.03f, 0.17f, 0f), Quaternion.identity);
+			if (i < ChallengePassed)
 			{
-				((GUITexture)dot_arr[num].GetComponent(typeof(GUITexture))).texture = dot_tex[2];
+				((GUITexture)dot_arr[i].GetComponent(typeof(GUITexture))).texture = dot_tex[2];
 			}
-			num++;
+			i++;
 		}
 		((GUITexture)dot_arr[ChallengeLevel].GetComponent(typeof(GUITexture))).texture = dot_tex[1];
 		((GUIText)challenge_butt[3].GetComponent(typeof(GUIText))).text = (ChallengeLevel + 1) + "/" + challengelist.levels.Length;
@@ -1904,7 +1903,7 @@ public class menus : MonoBehaviour
 		PromoBtn.SetActive(false);
 		IconBtnBR.SetActive(false);
 		IconBtnTR.SetActive(false);
-		int num = default(int);
+		int i;
 		ChallengeLevel = ChallengePassed - 1;
 		if (ChallengeLevel > challengelist.levels.Length - 1)
 		{
@@ -1918,15 +1917,15 @@ public class menus : MonoBehaviour
 		((GUITexture)challenge_butt[5].GetComponent(typeof(GUITexture))).enabled = false;
 		UnityEngine.Object.Destroy(mycar.gameObject);
 		dot_arr = new Transform[challengelist.levels.Length];
-		num = 0;
-		while (num < challengelist.levels.Length)
+		i = 0;
+		while (i < challengelist.levels.Length)
 		{
-			dot_arr[num] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.015f * (float)(challengelist.levels.Length - 1) + (float)num * 0.03f, 0.17f, 0f), Quaternion.identity);
-			if (num < ChallengePassed)
+			dot_arr[i] = (Transform)UnityEngine.Object.Instantiate(select_dot, new Vector3(0.5f - 0.015f * (challengelist.levels.Length - 1) + i * 0.03f, 0.17f, 0f), Quaternion.identity);
+			if (i < ChallengePassed)
 			{
-				((GUITexture)dot_arr[num].GetComponent(typeof(GUITexture))).texture = dot_tex[2];
+				((GUITexture)dot_arr[i].GetComponent(typeof(GUITexture))).texture = dot_tex[2];
 			}
-			num++;
+			i++;
 		}
 		((GUITexture)dot_arr[ChallengeLevel].GetComponent(typeof(GUITexture))).texture = dot_tex[1];
 		((GUIText)challenge_butt[3].GetComponent(typeof(GUIText))).text = (ChallengeLevel + 1) + "/" + challengelist.levels.Length;
