@@ -651,9 +651,8 @@ public class GameControl : MonoBehaviour {
 
         if (fadeDir == 1 && fadeAlpha > 0) {
             fadeAlpha = fadeAlpha - 0.067f;
-            float calpha = Mathf.Clamp01(fadeAlpha);
             Color tempColor = GUI.color;
-            tempColor.a = calpha;
+            tempColor.a = Mathf.Clamp01(fadeAlpha);
             GUI.color = tempColor;
             GUI.depth = -1000;
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), this.fadeTexture);
@@ -663,9 +662,8 @@ public class GameControl : MonoBehaviour {
             }
         } else if (fadeDir == -1 && fadeAlpha < 1) {
             fadeAlpha = fadeAlpha + 0.067f;
-            float salpha = Mathf.Clamp01(fadeAlpha);
             Color tempColor = GUI.color;
-            tempColor.a = salpha;
+            tempColor.a = Mathf.Clamp01(fadeAlpha);
             GUI.color = tempColor;
             GUI.depth = -1000;
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), this.fadeTexture);
@@ -675,8 +673,7 @@ public class GameControl : MonoBehaviour {
             }
         } else if (fadeDir == 0 && fadeAlpha == 1) {
             Color tempColor = GUI.color;
-            float balpha = 1;
-            tempColor.a = balpha;
+            tempColor.a = 1;
             GUI.color = tempColor;
             GUI.depth = -1000;
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), this.fadeTexture);
@@ -717,8 +714,6 @@ public class GameControl : MonoBehaviour {
 
     public virtual void SortPosition() {
         // sorting: position, count, behind/ahead, update
-        UnityScript.Lang.Array sorted = new UnityScript.Lang.Array();
-
         int i;
         int j;
         int delta;
@@ -785,7 +780,7 @@ public class GameControl : MonoBehaviour {
 
         mm = (int)(ss_f / 60);
         ss_f = ss_f - mm * 60;
-        ss = (int)(ss_f / 1);
+        ss = (int)ss_f;
         ss_f = ss_f - ss;
         ss_cent = (int)(ss_f * 100);
 
