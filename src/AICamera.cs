@@ -51,8 +51,7 @@ public class AICamera : MonoBehaviour
 		public virtual Vector3 AICenter(int index) 
 		{
 			Vector3 pos = new Vector3() ;
-			Vector3 center = new Vector3() ;
-			center = 0.5f * (  AI_mesh.vertices[index] +
+			Vector3 center = 0.5f * (  AI_mesh.vertices[index] +
 							   AI_mesh.vertices[index + AI_count]  );
 			// Mesh axes are remapped: x is mirrored and the mesh's y and z are swapped.
 			pos.x = - center.x;

@@ -9,8 +9,7 @@ public class ChallengeList : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		var _levels = new Challenge[30];
-		levels = (Challenge[])_levels;
+		levels = new Challenge[30];
 
 		for (int i = 0; i < levels.Length; i++)
 		{

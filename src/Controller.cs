@@ -446,9 +446,8 @@ public class Controller : MonoBehaviour{
 		steer = Mathf.Clamp(steer, -1,1);
 		// The slider knob follows the steer value, moving from x=0.05 at full left to 0.35 at full
 		// right.
-		float temp = 0.2f+0.15f*steer;
 		Vector3 sliderPos = GCtrl.controls_b2[3].position;
-		sliderPos.x = temp;
+		sliderPos.x = 0.2f+0.15f*steer;
 		GCtrl.controls_b2[3].position = sliderPos;
 		Car.throttle = throttle;
 		Car.steer = steer*Car.maxsteer;
@@ -469,7 +468,7 @@ public class Controller : MonoBehaviour{
 			n = (int)Mathf.Clamp(rigidbody.velocity.magnitude*AI_adj0-2,0,3);
 		// scale blends between the two lines: 0 at or below speed 10, rising to AI_adj2 at speed
 		// 10+15*AI_adj2.
-		float scale = Mathf.Clamp((rigidbody.velocity.magnitude-10)/15,0,AI_adj2/1);
+		float scale = Mathf.Clamp((rigidbody.velocity.magnitude-10)/15,0,AI_adj2);
 		
 		relativedirection = AIDirection(CircleIndex(AI_index+n,AI_count),0);
 		// The steer target in degrees is the angle to the look-ahead direction, minus a pull back
@@ -550,34 +549,27 @@ public class Controller : MonoBehaviour{
 	}
 
 	public virtual Vector3 AIDirection(int index, int line){
-		Vector3 temp = new Vector3();
-		temp = AICenter(CircleIndex(index+1,AI_count),line)-AICenter(index,line);
+		Vector3 temp = AICenter(CircleIndex(index+1,AI_count),line)-AICenter(index,line);
 		temp.Normalize();
 		return temp;
 	}
 	
 	public virtual Vector3 AIFront(int index, int line){
-		Vector3 temp = new Vector3();
-		temp = AICenter(CircleIndex(index+1,AI_count),line)-AICenter(index,line);
+		Vector3 temp = AICenter(CircleIndex(index+1,AI_count),line)-AICenter(index,line);
 		temp.Normalize();
 		return temp;
 	}
 	
 	public virtual Vector3 AIRight(int index,int line){
-		Vector3 temp = new Vector3();
-		// Negating up × forward gives forward × up, a horizontal vector pointing to the right of
+		// Negating forward × up gives up × forward, a horizontal vector pointing to the right of
 		// the line's direction.
-		temp = -Vector3.Cross(AIFront(index,line),Vector3.up);
-		return temp;
+		return -Vector3.Cross(AIFront(index,line),Vector3.up);
 	}
 	
 	public virtual float AIDistance(int index, int line){
-		Vector3 temp = new Vector3();
 		Vector3 vector = new Vector3();
-		Vector3 right = new Vector3();
-		Vector3 _center = new Vector3();
-		right = AIRight(index,line);
-		_center = AICenter(index,line);
+		Vector3 right = AIRight(index,line);
+		Vector3 _center = AICenter(index,line);
 		// The result is the car's signed sideways offset from the line, positive to the right.
 		// AI_Instruct 1 or -1 moves the reference point one unit right or left, so the AI holds
 		// that side.
@@ -590,7 +582,7 @@ public class Controller : MonoBehaviour{
 	public virtual bool IsWrongway(int index, int line){
 		// True when the car points more than about 120 degrees away from the track direction, i.e.
 		// the dot product is below -0.5.
-		return Vector3.Dot(transform.forward,AIFront(index,line))<-0.5f ? true : false;
+		return Vector3.Dot(transform.forward,AIFront(index,line))<-0.5f;
 	}
 	
 	public virtual float SqrDistance(int index){
@@ -606,11 +598,8 @@ public class Controller : MonoBehaviour{
 	}
 	
 	public virtual float IndexDistance(int index){
-		Vector3 vector = new Vector3();
-		Vector3 direction = new Vector3();
-	
-		direction = AIFront(index,0);	
-		vector = transform.position-AICenter(index,0);
+		Vector3 direction = AIFront(index,0);	
+		Vector3 vector = transform.position-AICenter(index,0);
 
 		// Race progress is the distance past the current point plus 10 per point and AI_count
 		// points per lap; with 100 points, lap 0 and point 5 that is 10*(5+200)=2050, plus the
